@@ -1,0 +1,7 @@
+using UnityEngine;
+using Valve.VR;
+
+public class XRHandProxy : MonoBehaviour
+{
+    public XRHand hand;
+}
