@@ -14,7 +14,7 @@ public abstract class SceneTest : IDisposable
         SteamVR_Actions.PreInitialize();
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         foreach (GameObject gameObject in UnityEngine.Object.FindObjectsOfType<GameObject>(true))
         {

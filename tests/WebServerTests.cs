@@ -11,14 +11,21 @@ public class WebServerTests : SceneTest
     private const string BadName = "{\"Bad level name\": \"Only use lowercase letters of english alphabet, numbers and -\"}";
     private static readonly HttpClient client = new HttpClient { BaseAddress = new System.Uri("http://127.0.0.1:8018/") };
 
+    private readonly string root = Directory.CreateTempSubdirectory().FullName;
+
     public WebServerTests()
     {
-        string root = Directory.CreateTempSubdirectory().FullName;
         Application.dataPath = Path.Combine(root, "Assets");
         Application.persistentDataPath = Path.Combine(root, "levels");
         Directory.CreateDirectory(Path.Combine(root, "Web"));
         File.WriteAllText(Path.Combine(root, "Web", "index.html"), "<p>editor</p>");
         File.WriteAllText(Path.Combine(root, "Web", "editor.js"), "let level;");
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        Directory.Delete(root, true);
     }
 
     private static WebServerComponent StartServer()

@@ -23,13 +23,10 @@ namespace Valve.VR
 
     public abstract class SteamVR_Action
     {
-        public string fullPath { get; private set; }
-
+        // Nothing here looks an action up by its path.
         public static T Create<T>(string newActionPath) where T : SteamVR_Action, new()
         {
-            T action = new T();
-            action.fullPath = newActionPath;
-            return action;
+            return new T();
         }
 
         public T GetCopy<T>() where T : SteamVR_Action

@@ -5,13 +5,9 @@ namespace Valve.VR
     {
         private bool active;
 
-        public string fullPath { get; private set; }
-
         public static T Create<T>(string newSetPath) where T : SteamVR_ActionSet, new()
         {
-            T actionSet = new T();
-            actionSet.fullPath = newSetPath;
-            return actionSet;
+            return new T();
         }
 
         public T GetCopy<T>() where T : SteamVR_ActionSet

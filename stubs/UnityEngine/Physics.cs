@@ -5,10 +5,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    // Every collider here is hit by raycasts, as with Collide.
     public enum QueryTriggerInteraction
     {
-        UseGlobal,
-        Ignore,
         Collide,
     }
 
