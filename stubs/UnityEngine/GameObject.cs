@@ -172,7 +172,7 @@ namespace UnityEngine
             {
                 return;
             }
-            if (component is Behaviour behaviour && behaviour.enabled && activeInHierarchy)
+            if (component is Behaviour behaviour && behaviour.isActiveAndEnabled)
             {
                 behaviour.Send("OnDisable");
             }
