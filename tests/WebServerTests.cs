@@ -42,8 +42,9 @@ public class WebServerTests : SceneTest
     public async Task ComponentStartsOneServerAndStopsIt()
     {
         WebServerComponent server = StartServer();
-        WebServerComponent second = new GameObject("Second").AddComponent<WebServerComponent>();
-        Assert.False(second.gameObject);
+        GameObject second = new GameObject("Second");
+        second.AddComponent<WebServerComponent>();
+        Assert.False(second);
         Assert.Equal(HttpStatusCode.OK, (await client.GetAsync("/")).StatusCode);
 
         server.enabled = false;

@@ -108,6 +108,23 @@ public class XRHandTests : SceneTest
         far.transform.position = new Vector3(0f, 0f, 5f);
         Engine.RunFrame();
         Assert.False(far.IsControllerIn);
+
+        // Unity sends no trigger exit for what is destroyed.
+        near.transform.position = new Vector3(0f, 0f, 0.05f);
+        far.transform.position = new Vector3(0f, 0f, 0.1f);
+        Engine.RunFrame();
+        UnityEngine.Object.Destroy(near.gameObject);
+        Engine.RunFrame();
+        Assert.True(far.IsControllerIn);
+
+        // What leaves while the hand is untracked is forgotten too.
+        Track(false, false);
+        Engine.RunFrame();
+        far.transform.position = new Vector3(0f, 0f, 5f);
+        Engine.RunFrame();
+        Track(false, true);
+        Engine.RunFrame();
+        Assert.False(far.IsControllerIn);
     }
 
     [Fact]

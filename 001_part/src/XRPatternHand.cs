@@ -21,6 +21,7 @@ public class XRPatternHand : XRPattern
         else
         {
             float minDist = float.PositiveInfinity;
+            inCollision.RemoveAll(interactable => !interactable); //Destroyed ones get no trigger exit.
             foreach (var interactable in inCollision)
             {
                 float dist = Utils.DistanceSquare(interactable.gameObject.transform.position, gameObject.transform.position);
@@ -79,7 +80,7 @@ public class XRPatternHand : XRPattern
     }
     public override void OnTriggerExit(Collider other)
     {
-        var interactable = InteractableFromCollider(other);
+        var interactable = other.attachedRigidbody?.gameObject.GetComponentInParent<XRInteractable>();
         if(interactable != null)
         {
             inCollision.Remove(interactable);

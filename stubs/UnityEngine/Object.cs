@@ -73,7 +73,14 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        public GameObject gameObject { get; internal set; }
+        private GameObject owner;
+
+        // As in Unity, a destroyed component no longer reaches its GameObject.
+        public GameObject gameObject
+        {
+            get => destroyed ? throw new MissingReferenceException(GetType().Name + " has been destroyed") : owner;
+            internal set => owner = value;
+        }
 
         public Transform transform { get => gameObject.transform; }
 
@@ -90,6 +97,13 @@ namespace UnityEngine
         {
             component = GetComponent<T>();
             return component != null;
+        }
+    }
+
+    public class MissingReferenceException : System.Exception
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
         }
     }
 

@@ -77,6 +77,7 @@ namespace UnityEngine
         }
 
         // OnTriggerEnter and OnTriggerExit for the pairs that began or stopped overlapping since the last frame.
+        // As in Unity, a pair whose collider was destroyed gets no OnTriggerExit.
         internal static void SendTriggers()
         {
             Collider[] colliders = Object.FindObjectsOfType<Collider>();
@@ -100,7 +101,7 @@ namespace UnityEngine
             }
             foreach ((Collider a, Collider b) in touching)
             {
-                if (!now.Contains((a, b)))
+                if (!now.Contains((a, b)) && a && b)
                 {
                     SendPair("OnTriggerExit", a, b);
                 }
