@@ -66,12 +66,12 @@ public class XRPatternHand : XRPattern
 
     XRInteractable InteractableFromCollider(Collider other)
     {
-        return hand.IsTracking() ? other.attachedRigidbody?.gameObject.GetComponentInParent<XRInteractable>() : null;
+        return other.attachedRigidbody?.gameObject.GetComponentInParent<XRInteractable>();
     }
 
     public override void OnTriggerEnter(Collider other)
     {
-        var interactable = InteractableFromCollider(other);
+        var interactable = hand.IsTracking() ? InteractableFromCollider(other) : null;
 
         if(interactable != null)
         {
@@ -80,7 +80,7 @@ public class XRPatternHand : XRPattern
     }
     public override void OnTriggerExit(Collider other)
     {
-        var interactable = other.attachedRigidbody?.gameObject.GetComponentInParent<XRInteractable>();
+        var interactable = InteractableFromCollider(other);
         if(interactable != null)
         {
             inCollision.Remove(interactable);
