@@ -152,7 +152,6 @@ public class WebServerComponent : MonoBehaviour
                 try{
                     using(StreamWriter writer = new StreamWriter(Level.GetStoragePath(levelid, ".json")))
                     {
-                        level.ToJSON();
                         await writer.WriteAsync(level.ToJSON());
                     }
                 }

@@ -9,12 +9,11 @@ public class XRPatternPointer: XRPattern
 
     public override void Init()
     {
-        GameObject prefab = GameObject.Instantiate(Resources.Load<GameObject>("pointer"));
-        prefab.transform.parent = gameObject.transform;
-        prefab.transform.localPosition = Vector3.zero;
-        prefab.transform.localRotation = Quaternion.identity;
-        prefab.transform.localScale = Vector3.one;
-        pointer = prefab;
+        pointer = GameObject.Instantiate(Resources.Load<GameObject>("pointer"));
+        pointer.transform.parent = gameObject.transform;
+        pointer.transform.localPosition = Vector3.zero;
+        pointer.transform.localRotation = Quaternion.identity;
+        pointer.transform.localScale = Vector3.one;
     }
     public override void DeInit()
     {
