@@ -145,18 +145,18 @@ public class WebServer: IDisposable
             
             if(request.HttpMethod == "POST")
             {
-                string respFunc = "{ \"error\": \"fail\" }";
+                string responseJson = "{ \"error\": \"fail\" }";
                 try
                 {
-                    respFunc = await OnPost?.Invoke(request.Url.LocalPath, request.InputStream);
+                    responseJson = await OnPost?.Invoke(request.Url.LocalPath, request.InputStream);
                 }
                 catch(Exception e)
                 {
                     UnityEngine.Debug.Log(e);
                 }
-                UnityEngine.Debug.Log(respFunc);
+                UnityEngine.Debug.Log(responseJson);
                 response.Headers.Add("content-type", "application/json");
-                byte[] buf = Encoding.UTF8.GetBytes(respFunc);
+                byte[] buf = Encoding.UTF8.GetBytes(responseJson);
                 response.ContentLength64 = buf.Length;
                 await response.OutputStream.WriteAsync(buf, 0, buf.Length);
                 return;

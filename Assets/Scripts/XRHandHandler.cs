@@ -29,7 +29,7 @@ public class XRHandHandler : MonoBehaviour
         pattern.hand = hand;
         pattern.gameObject = gameObject;
 
-        //Init for pattern is called in Startor Update,
+        //Init for pattern is called in Start or Update,
         //according to current tracking state.
         if(previousState.tracking)
         {
@@ -158,16 +158,16 @@ public class XRHandHandler : MonoBehaviour
 
     public void EnablePattern<T>() where T: XRPattern
     {
-        bool c = false;
+        bool found = false;
         foreach (XRPattern pattern in patterns)
         {
             if(pattern.GetType() == typeof(T))
             {
-                c = true;
+                found = true;
                 break;
             }
         }
-        if(!c)
+        if(!found)
         {
             if(patternCache.TryGetValue(typeof(T), out XRPattern cached))
             {
